@@ -41,12 +41,15 @@ public class ZombieSpawner : MonoBehaviour {
 		// While paused, the time left until the next spawn is kept; on resume the timer is moved
 		// so that same amount remains. Example: 1s left at pause gives a spawn 1s after resume.
 		if (pause) {
-			remainedTime = timetemp + TimeSpawn - Time.time;
+			if (remainedTime == -1) {
+				remainedTime = timetemp + TimeSpawn - Time.time;
+			}
+			return;
 		} else {
 			// -1 marks "no saved time". A saved value of exactly -1 would be treated as nothing
 			// saved.
 			if (remainedTime != -1) {
-				timetemp = Time.time + remainedTime;
+				timetemp = Time.time + remainedTime - TimeSpawn;
 				remainedTime = -1;
 			}
 		}
