@@ -306,6 +306,7 @@ public class JobTests : SceneTest
         Do(l, "PauseBtn");
         Vector3 at = z.transform.position;
         Assert.Equal(0, Time.timeScale);
+        Assert.Equal(0f, z.anim.speed);
         Assert.True(l.uim.PauseMenu.activeSelf);
         Assert.False(l.uim.GamePlayMenu.activeSelf);
         Assert.Equal(l.uim.ams_pause, l.uim.AM.snapshot);
@@ -314,6 +315,7 @@ public class JobTests : SceneTest
         l.zaim.PauseAll(false);
         Host.Run(0.5f);
         Assert.NotEqual(at, z.transform.position);
+        Assert.Equal(1f, z.anim.speed);
         l.zaim.KillAll();
         Assert.True(z.isDiactivated);
     }
