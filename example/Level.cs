@@ -198,7 +198,7 @@ public class Level
         zai.minDamage = big ? 30 : 10;
         zai.maxDamage = big ? 50 : 20;
         zai.bodyHitPoints = 10;
-        zai.bodyHitDeath = big ? 500 : 300;
+        zai.bodyHitDeath = big ? 800 : 500;
         zai.headHitDeath = 100;
         zai.attackDistance = 1.5f;
         zai.maxSpeed = kind == ZombieAi.ClassOfZombie.Fast ? 3f : big ? 1.2f : 1.5f;
@@ -379,6 +379,7 @@ public class Level
             GameObject go = Obj("Gun" + (i + 1) + "Btn", hud.transform);
             go.SetActive(false);
             uim.ChangeBtns[i] = new UIManager.ChangeBtn { BtnGo = go, Image = go.AddComponent<Image>(), AmmoText = go.AddComponent<TMP_Text>(), currentColor = new Color32(255, 255, 255, 255) };
+            hudTexts.Add(uim.ChangeBtns[i].AmmoText);
         }
         uim.greanadeCountText = Obj("Grenades", hud.transform).AddComponent<TMP_Text>();
         uim.gunNameText = Text(hud.transform, "GunName", "", true);

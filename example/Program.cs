@@ -102,6 +102,7 @@ public static class Program
             + " | health " + level.playerChars.health + " armour " + level.playerChars.armour
             + " | gun " + gun.name + " " + level.uim.ammoCountText.text + " grenades " + level.uim.greanadeCountText.text
             + " | wave " + level.gm.wave + " zombies " + live + " (" + inside + " inside) planks " + planks
+            + (level.way.BlockMeshes.activeSelf ? "" : " | way open")
             + (level.uim.PauseMenu.activeSelf ? " | PAUSED" : "")
             + (texts.Count > 0 ? " | " + string.Join(" ", texts) : "");
     }

@@ -133,7 +133,7 @@ public class JobTests : SceneTest
         Assert.Equal(10, l.uim.GetPoints());
         z.bc[1].GetComponent<HitDetect>().DoDamage(100);
         Assert.True(z.isDiactivated);
-        Assert.Equal(310, l.uim.GetPoints());
+        Assert.Equal(510, l.uim.GetPoints());
         Assert.InRange(z.anim.GetInteger("Death"), 0, 2);
         Host.Run(4.9f);
         Assert.True(z.gameObject.activeSelf);

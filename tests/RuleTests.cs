@@ -84,10 +84,10 @@ public class RuleTests : SceneTest
         Level l = Quiet();
         ZombieAi z = Spawn(l, l.zm.ZPrefabs.NormalZombies[0], 0, 12);
         z.TakeDamage(1000, true);
-        Assert.Equal(400, l.uim.GetPoints());
+        Assert.Equal(600, l.uim.GetPoints());
         Assert.True(z.HeadShotDead.AS.isPlaying);
         z.TakeDamage(1000, true);
-        Assert.Equal(400, l.uim.GetPoints());
+        Assert.Equal(600, l.uim.GetPoints());
         Assert.Equal(-1, (int)z.curHealth);
 
         GameObject[] pool = l.zm.ZArrays.NormalZombiesOut;
