@@ -161,35 +161,26 @@ namespace UnityEngine
                 // A collider switched off or deactivated drops out with no exit message.
                 if (!now.Contains((trigger, other)) && trigger.InWorld && other.InWorld)
                 {
-                    SendAll(trigger.gameObject, "OnTriggerExit", other);
-                    SendAll(other.gameObject, "OnTriggerExit", trigger);
+                    Send(trigger.gameObject, "OnTriggerExit", other);
+                    Send(other.gameObject, "OnTriggerExit", trigger);
                 }
             }
             foreach ((Collider trigger, Collider other) in now)
             {
                 string message = touching.Contains((trigger, other)) ? "OnTriggerStay" : "OnTriggerEnter";
-                SendAll(trigger.gameObject, message, other);
-                SendAll(other.gameObject, message, trigger);
+                Send(trigger.gameObject, message, other);
+                Send(other.gameObject, message, trigger);
             }
             touching = now;
         }
 
-        static void SendAll(GameObject target, string message, Collider other)
+        /// <summary>Calls a method by name, of any visibility, on every behaviour of the object.</summary>
+        internal static void Send(GameObject target, string message, Collider other = null)
         {
             foreach (Component c in target.components.ToArray())
             {
                 if (c is MonoBehaviour b)
                     Send(b, message, other);
-            }
-        }
-
-        /// <summary>Calls a method by name, of any visibility, on every behaviour of the object.</summary>
-        internal static void Send(GameObject target, string message)
-        {
-            foreach (Component c in target.components.ToArray())
-            {
-                if (c is MonoBehaviour b)
-                    Send(b, message);
             }
         }
 
