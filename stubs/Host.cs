@@ -100,7 +100,8 @@ namespace UnityEngine
             TouchControlsKit.TCKInput.Clear();
         }
 
-        static List<T> Live<T>() where T : Component
+        /// <summary>The components of a kind on active objects in the scene.</summary>
+        internal static List<T> Live<T>() where T : Component
         {
             List<T> list = new List<T>();
             foreach (Component c in components)
@@ -139,12 +140,7 @@ namespace UnityEngine
         /// <summary>Sends the trigger messages: exit when they part, then enter on the first frame and stay after.</summary>
         static void Triggers()
         {
-            List<Collider> all = new List<Collider>();
-            foreach (Component c in components)
-            {
-                if (c is Collider col && col.InWorld)
-                    all.Add(col);
-            }
+            List<Collider> all = Live<Collider>().FindAll(c => c.enabled);
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             foreach (Collider trigger in all)
             {

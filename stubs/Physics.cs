@@ -51,13 +51,7 @@ namespace UnityEngine
         /// <summary>The enabled, non-trigger colliders of active objects in the scene.</summary>
         internal static List<Collider> Solid()
         {
-            List<Collider> list = new List<Collider>();
-            foreach (Component c in Host.components)
-            {
-                if (c is Collider col && !col.isTrigger && col.InWorld)
-                    list.Add(col);
-            }
-            return list;
+            return Host.Live<Collider>().FindAll(c => c.enabled && !c.isTrigger);
         }
 
         internal static bool Overlap(Bounds a, Bounds b)

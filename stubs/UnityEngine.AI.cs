@@ -117,10 +117,9 @@ namespace UnityEngine.AI
                     isOnOffMeshLink = false;
                 return;
             }
-            foreach (Component c in Host.components)
+            foreach (OffMeshLink link in Host.Live<OffMeshLink>())
             {
-                OffMeshLink link = c as OffMeshLink;
-                if (link == null || !link.activated || !link.enabled || !link.gameObject.inScene || !link.gameObject.activeInHierarchy)
+                if (!link.activated || !link.enabled)
                     continue;
                 Vector3 start = link.startTransform.position, end = link.endTransform.position;
                 Vector3 flat = transform.position - start;
