@@ -189,7 +189,7 @@ public class Level
         CapsuleCollider cc = root.AddComponent<CapsuleCollider>();
         cc.center = new Vector3(0, 1, 0);
         cc.radius = 0.4f;
-        root.AddComponent<NavMeshAgent>();
+        root.AddComponent<NavMeshAgent>().stoppingDistance = 1f;
         ZombieAi zai = root.AddComponent<ZombieAi>();
         zai.ZombieClass = kind;
         zai.cc = cc;
@@ -281,7 +281,7 @@ public class Level
         barricade.OML.startTransform = Obj("Start", link.transform, 0, 0, -1.8f).transform;
         barricade.OML.endTransform = Obj("End", link.transform, 0, 0, 1.5f).transform;
         link.AddComponent<NavMeshObstacle>();
-        Trigger(window, 3, 3, 4.6f, 0.2f).BB = barricade;
+        Trigger(window, 3, 3, 5f).BB = barricade;
     }
 
     void BuildBox()

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's navigation (UnityEngine.AI), plain: all the ground is walkable,
-// a path runs straight to its end, and an activated off-mesh link stops an agent that comes within
-// a unit of its start on the way to a destination nearer the link's end.
+// a path runs straight to its end, less the stopping distance, and an activated off-mesh link stops an
+// agent that comes within a unit of its start on the way to a destination nearer the link's end.
 using System;
 
 namespace UnityEngine.AI
@@ -43,6 +43,7 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float radius = 0.5f;
+        public float stoppingDistance;
         public bool autoTraverseOffMeshLink = true;
         public bool updatePosition = true;
         public bool updateRotation = true;
@@ -131,7 +132,8 @@ namespace UnityEngine.AI
                     return;
                 }
             }
-            Walk(destination, deltaTime);
+            if (remainingDistance > stoppingDistance)
+                Walk(destination, deltaTime);
         }
 
         bool Walk(Vector3 target, float deltaTime)

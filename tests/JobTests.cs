@@ -114,6 +114,10 @@ public class JobTests : SceneTest
         Assert.Equal(l.uim.shields[0].brokenSprite, l.uim.shields[0].image.sprite);
         Assert.InRange(l.playerChars.health, 1, 90);
         Assert.Equal((100 - l.playerChars.health) / 100f, l.uim.bloodScreen.color.a, 3);
+        Assert.Equal(Vector3.zero, z.agent.velocity);
+        int health = l.playerChars.health;
+        Host.Run(2f);
+        Assert.True(l.playerChars.health < health, "no hit once the zombie has stopped");
         l.playerChars.isDead = true;
         Host.Run(1.1f);
         for (int i = 0; i < 120; i++)
