@@ -47,12 +47,12 @@ public class Level
         return rsp;
     }
 
-    public static TriggerEnterExit Trigger(GameObject parent, int whatRoot, float sizeX, float sizeZ, float centerZ = 0)
+    public static TriggerEnterExit Trigger(GameObject parent, int whatRoot, float sizeX, float sizeZ)
     {
         GameObject go = Obj("Trigger", parent.transform);
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.isTrigger = true;
-        box.center = new Vector3(0, 1, centerZ);
+        box.center = new Vector3(0, 1, 0);
         box.size = new Vector3(sizeX, 2, sizeZ);
         TriggerEnterExit tee = go.AddComponent<TriggerEnterExit>();
         tee.whatRoot = whatRoot;
