@@ -151,6 +151,7 @@ public class AmmoBox : MonoBehaviour {
 	IEnumerator WaitToCloseBox (float timeAfter) {
 		yield return new WaitForSeconds (timeAfter);
 		CloseBox ();
+		gunShown = false;
 	}
 
 	/// <summary>

@@ -278,7 +278,10 @@ public class BreakableBaricade : MonoBehaviour {
 		}
 
 		HideAllParts();
-		BakedArray [currentPlanks - 1].SetActive (true);
+		// A zombie may have broken the sliding plank, and every other, meanwhile.
+		if (currentPlanks != 0) {
+			BakedArray [currentPlanks - 1].SetActive (true);
+		}
 		curCor--;
 		if (curCor == 0) {
 			isRepearing = false;
@@ -289,7 +292,7 @@ public class BreakableBaricade : MonoBehaviour {
 	/// Метод ломки доски. Вызывается после удара зомби
 	/// </summary>
 	public void BreakPlank () {
-		if (currentPlanks == 0 && haveBreakableWindow == false) {
+		if (currentPlanks == 0 && (haveBreakableWindow == false || isRepearing == true)) {
 			return;
 		}
 

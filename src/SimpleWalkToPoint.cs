@@ -7,7 +7,7 @@ public class SimpleWalkToPoint : MonoBehaviour {
     public Transform posToGo;
     public float durationTime;
     public SkinnedMeshRenderer mesh;
-    Transform startPos;
+    Vector3 startPos;
     Coroutine MoveCor;
     public int minPeriod = 3;
     public int maxPeriod = 10;
@@ -15,17 +15,19 @@ public class SimpleWalkToPoint : MonoBehaviour {
     // Use this for initialization
     void Start () {
         mesh.enabled = false;
-        startPos = transform;
+        startPos = transform.position;
        // Int Range excludes the max: defaults give 3 to 9 seconds, chosen once.
        int periodTime = Random.Range(minPeriod, maxPeriod);
         InvokeRepeating("RunMove", periodTime, periodTime);
     }
     private void RunMove()
     {
-        // Stops an unfinished walk so two coroutines never move the same transform.
+        // Stops an unfinished walk so two coroutines never move the same transform, and puts the
+        // walker back where it stood at start.
         if (MoveCorRun)
         {
             StopCoroutine(MoveCor);
+            transform.position = startPos;
         }
         mesh.enabled = true;
         anim.SetFloat("Speed", 3f);
@@ -41,7 +43,7 @@ public class SimpleWalkToPoint : MonoBehaviour {
             counter += Time.deltaTime;
             // Lerp clamps t, so the last frame lands exactly on toPosition.
             fromPosition.position = Vector3.Lerp(startPos, toPosition, counter / duration);
-            Vector3 direction = (toPosition - transform.position).normalized;
+            Vector3 direction = (toPosition - startPos).normalized;
             Quaternion lookRotation = Quaternion.LookRotation(direction);
             fromPosition.rotation = lookRotation;
             yield return null;

@@ -282,7 +282,7 @@ public class ZombieAi : MonoBehaviour
                     {
                         NavMeshHit hit = new NavMeshHit();
 
-                        if (NavMesh.SamplePosition(Player.transform.position + new Vector3(x, Player.transform.position.y - 1, y), out hit, 1f, -1))
+                        if (NavMesh.SamplePosition(Player.transform.position + new Vector3(x, -1, y), out hit, 1f, -1))
                         {
                             calculated = false;
 
@@ -300,7 +300,7 @@ public class ZombieAi : MonoBehaviour
                                 break;
                             }
                         }
-                        else if (NavMesh.SamplePosition(Player.transform.position + new Vector3(x, Player.transform.position.y - 1, y), out hit, 3f, -1))
+                        else if (NavMesh.SamplePosition(Player.transform.position + new Vector3(x, -1, y), out hit, 3f, -1))
                         {
                             calculated = false;
 
@@ -559,12 +559,11 @@ public class ZombieAi : MonoBehaviour
                         {
                             NavMeshHit hit = new NavMeshHit();
 
-                            if (NavMesh.SamplePosition(Player.transform.position + new Vector3(tempX, Player.transform.position.y - 1, tempY), out hit, 1f, -1))
+                            if (NavMesh.SamplePosition(Player.transform.position + new Vector3(tempX, -1, tempY), out hit, 1f, -1))
                             {
 
                                 if (!agent.CalculatePath(hit.position, path))
                                 {
-                                    tempY += 0.2f;
                                     Debug.Log("here is calculated NOT RIGHT pos");
                                     DebugExtension.DebugPoint(hit.position, 1, 2);
                                 }
@@ -576,6 +575,7 @@ public class ZombieAi : MonoBehaviour
                                     break;
                                 }
                             }
+                            tempY += 0.2f;
                         }
 
                         if (breakIt)

@@ -111,16 +111,13 @@ public class ZombieManager : MonoBehaviour
             ExplodingZombiesOut = new GameObject[EZCount];
         }
 
-        /// <summary>
-        /// Exploding zombies are not created here, so their Out array stays all null and any
-        /// request to spawn one returns false.
-        /// </summary>
         public void InitialisationFill(ZombiePrefabs ZP, OutOfGamePosition Parents, ZombieAIManager zaim, ZombieMeshBaker zmb)
         {
             FillArray(NormalZombiesOut, ZP.NormalZombies, Parents.NormalZombies, zaim, zmb);
             FillArray(FastZombiesOut, ZP.FastZombies, Parents.FastZombies, zaim, zmb);
             FillArray(HulkZombiesOut, ZP.HulkZombies, Parents.HulkZombies, zaim, zmb);
             FillArray(TankZombiesOut, ZP.TankZombies, Parents.TankZombies, zaim, zmb);
+            FillArray(ExplodingZombiesOut, ZP.ExplodingZombies, Parents.ExplodingZombies, zaim, zmb);
         }
 
         /// <summary>

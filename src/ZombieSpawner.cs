@@ -27,8 +27,8 @@ public class ZombieSpawner : MonoBehaviour {
 	private float remainedTime = -1;
 
 	void Start () {
-		// The first prefab is picked once here and picked again only after each spawn attempt, so
-		// a null entry stalls the spawner until it is picked over.
+		// The first prefab is picked once here and picked again after each spawn attempt, and
+		// again at once when the pick is a null entry.
 		indexSpawn = Random.Range (0, ZombiePrefabs.Length);
 		timetemp = Time.time;
 	}
@@ -56,15 +56,16 @@ public class ZombieSpawner : MonoBehaviour {
 
 		//Если по какой то причине префаб удален, выходим из функции
 		if ( ZombiePrefabs[indexSpawn] == null ) {
+			indexSpawn = Random.Range (0, ZombiePrefabs.Length);
 			return;
 		}
 
 		if (Time.time > timetemp + TimeSpawn && ZombiesToSpawn > 0) {
 			timetemp = Time.time;
-			// The offsets are cast to int, so a scale of 5 gives a range of -2 to 2. The x range
-			// uses the int Random.Range overload, whose upper end is exclusive; the z range is
-			// cast back to float. A scale under 2 always gives 0.
-			Vector3 spawnPos = DetectGround (transform.position + new Vector3 (Random.Range (-(int)(transform.localScale.x / 2), (int)(transform.localScale.x / 2)), 0f, (float)Random.Range ((int)(-transform.localScale.z / 2), (int)(transform.localScale.z / 2))));
+			// The offsets are cast to int, so a scale of 5 gives a range of -2 to 2. Both ranges
+			// use the int Random.Range overload, whose upper end is exclusive, hence the + 1; the z
+			// range is cast back to float. A scale under 2 always gives 0.
+			Vector3 spawnPos = DetectGround (transform.position + new Vector3 (Random.Range (-(int)(transform.localScale.x / 2), (int)(transform.localScale.x / 2) + 1), 0f, (float)Random.Range ((int)(-transform.localScale.z / 2), (int)(transform.localScale.z / 2) + 1)));
 			ZombieAi tempZombiePref = ZombiePrefabs [indexSpawn].GetComponent<ZombieAi> ();
 
 			// The count drops only when the manager accepts the request, so a refused spawn is

@@ -61,7 +61,9 @@ public class ZombieSpawnersManager : MonoBehaviour
         List<ZombieSpawner> Exploding = new List<ZombieSpawner>();
         foreach (ZombieSpawner zs in ZS_Active)
         {
-            // A spawner's kind is taken from its first prefab only.
+            // A spawner's kind is taken from its first prefab only; one without it is left out.
+            if (zs.ZombiePrefabs[0] == null)
+                continue;
             switch (zs.ZombiePrefabs[0].GetComponent<ZombieAi>().ZombieClass)
             {
                 case ZombieAi.ClassOfZombie.Normal:
@@ -85,7 +87,7 @@ public class ZombieSpawnersManager : MonoBehaviour
         }
 
         // While a wave is running, the pending totals are rebuilt from what the spawners still
-        // hold, so they are handed out again over the current spawners.
+        // hold, and taken from them, so they are handed out again over the current spawners.
         if (waveGoing)
         {
             ZTS.NZ = GetNotSpawnedZombies(Normal);
@@ -93,6 +95,10 @@ public class ZombieSpawnersManager : MonoBehaviour
             ZTS.TZ = GetNotSpawnedZombies(Tank);
             ZTS.HZ = GetNotSpawnedZombies(Hulk);
             ZTS.EZ = GetNotSpawnedZombies(Exploding);
+            foreach (ZombieSpawner zs in ZS_Active)
+            {
+                zs.ZombiesToSpawn = 0;
+            }
         }
             
         NZCor = StartCoroutine(SetZombies(0, Normal, ZTS.NZ));
@@ -104,9 +110,11 @@ public class ZombieSpawnersManager : MonoBehaviour
     IEnumerator SetZombies(int ZombieType, List<ZombieSpawner> zs, int zts)
     {
         // A kind that already has a distribution running, has no spawner or nothing to spawn is
-        // skipped.
+        // skipped. The pending count is taken at the start, so a count added while this runs
+        // stays pending and is handed out when this ends.
         if (isCorRunning(ZombieType) || zs.Count == 0 || zts == 0)
             yield break;
+        ResetZombieCount(ZombieType);
         isCorRunning(ZombieType, true);
 
         // A single spawner takes the whole count at once and its previous value is replaced, not
@@ -138,9 +146,9 @@ public class ZombieSpawnersManager : MonoBehaviour
                 yield return null;
             }
         }
-        // Clears the pending count and the running flag so the next call can start this kind
-        // again.
-        ResetZombieCount(ZombieType);
+        // Clears the running flag and hands out what was added meanwhile.
+        isCorRunning(ZombieType, false);
+        SortZombies();
     }
 
     /// <summary>

@@ -190,7 +190,12 @@ public class JobTests : SceneTest
     [Fact]
     public void Job10_player_pays_to_slide_a_plank_back()
     {
-        Level l = Quiet(s => s.barricade.startPlanks = 3);
+        Level l = Quiet(s =>
+        {
+            s.barricade.startPlanks = 3;
+            s.barricade.haveBreakableWindow = true;
+            s.barricade.BreakableWindow = Level.Obj("Glass", s.barricade.transform);
+        });
         Do(l, "walk 0 1");
         Assert.Equal("Repair [50]", l.uim.Texts[6].GetComponent<TMP_Text>().text);
         Assert.True(l.uim.Texts[6].activeSelf);
@@ -203,6 +208,16 @@ public class JobTests : SceneTest
         Host.Run(2.1f);
         Assert.True(l.barricade.Baked.transform.GetChild(3).gameObject.activeSelf);
         Assert.False(l.barricade.Baked.transform.GetChild(2).gameObject.activeSelf);
+
+        for (int i = 0; i < 4; i++)
+            l.barricade.BreakPlank();
+        l.uim.IncresePoints(40);
+        Do(l, "InteractBtn");
+        l.barricade.BreakPlank();
+        l.barricade.BreakPlank();
+        Host.Run(2.1f);
+        Assert.True(l.barricade.BreakableWindow.activeSelf);
+        Assert.False(l.barricade.isRepearing);
     }
 
     [Fact]
@@ -430,6 +445,9 @@ public class JobTests : SceneTest
         Host.Run(0.6f);
         Assert.False(w.mesh.enabled);
         Near(Vector3.zero, go.transform.position);
+        w.durationTime = 3f;
+        Host.Run(3f);
+        Assert.InRange(go.transform.position.z, 0f, 1f);
     }
 
     [Fact]

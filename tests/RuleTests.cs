@@ -35,18 +35,23 @@ public class RuleTests : SceneTest
     [Fact]
     public void ZombieManager_completes_a_wave_only_when_the_count_reaches_exactly_zero()
     {
-        Level l = Quiet();
+        Level l = Quiet(s =>
+        {
+            s.zm.ZCounter.maxEZombieCount = 1;
+            s.zm.ZPrefabs.ExplodingZombies = Host.Prefab(Object.Instantiate(s.zm.ZPrefabs.FastZombies, null));
+            s.zm.ZPrefabs.ExplodingZombies.GetComponent<ZombieAi>().ZombieClass = ZombieAi.ClassOfZombie.Exploding;
+        });
         ZombieAi z = l.zm.ZArrays.NormalZombiesOut[0].GetComponent<ZombieAi>();
-        l.zm.ZCounter.currentZombiesCount = 2;
+        l.zm.StartWave(new[] { 0, 0, 0, 0, 2 });
         int waves = PlayerStats.waves;
-        l.zm.ZombieKilled(z);
+        l.zm.ZombieKilled(Spawn(l, l.zm.ZPrefabs.ExplodingZombies, 0, 12));
         Assert.Equal(waves, PlayerStats.waves);
         l.zm.ZombieKilled(z);
         Assert.Equal(waves + 1, PlayerStats.waves);
         Assert.True(Shows(l.uim.waveComplete));
         l.zm.ZombieKilled(z);
         Assert.Equal(waves + 1, PlayerStats.waves);
-        Assert.Equal(-3, l.zm.ZCounter.currentNZCount);
+        Assert.Equal(-2, l.zm.ZCounter.currentNZCount);
     }
 
     [Fact]
@@ -72,9 +77,13 @@ public class RuleTests : SceneTest
         Assert.Equal(7, zsm.ZS[0].ZombiesToSpawn + zsm.ZS[1].ZombiesToSpawn);
         Assert.Equal(0, (int)zsm.ZS[2].ZombiesToSpawn);
         Assert.Equal(3, (int)zsm.ZS[3].ZombiesToSpawn);
-        zsm.SetZombiesToSpawn(new[] { 2, 1, 0, 0, 0 });
+        zsm.SortZombies(true);
         Host.Run(2f);
-        Assert.Equal(9, zsm.ZS[0].ZombiesToSpawn + zsm.ZS[1].ZombiesToSpawn);
+        Assert.Equal(7, zsm.ZS[0].ZombiesToSpawn + zsm.ZS[1].ZombiesToSpawn);
+        zsm.SetZombiesToSpawn(new[] { 2, 1, 0, 0, 0 });
+        zsm.SetZombiesToSpawn(new[] { 1, 0, 0, 0, 0 });
+        Host.Run(2f);
+        Assert.Equal(10, zsm.ZS[0].ZombiesToSpawn + zsm.ZS[1].ZombiesToSpawn);
         Assert.Equal(1, (int)zsm.ZS[3].ZombiesToSpawn);
     }
 
