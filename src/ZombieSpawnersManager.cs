@@ -95,10 +95,6 @@ public class ZombieSpawnersManager : MonoBehaviour
             ZTS.TZ = GetNotSpawnedZombies(Tank);
             ZTS.HZ = GetNotSpawnedZombies(Hulk);
             ZTS.EZ = GetNotSpawnedZombies(Exploding);
-            foreach (ZombieSpawner zs in ZS_Active)
-            {
-                zs.ZombiesToSpawn = 0;
-            }
         }
             
         NZCor = StartCoroutine(SetZombies(0, Normal, ZTS.NZ));
@@ -165,12 +161,16 @@ public class ZombieSpawnersManager : MonoBehaviour
         return sp;
     }
 
+    /// <summary>
+    /// Takes the counts the given spawners still hold, leaving them at zero.
+    /// </summary>
     public int GetNotSpawnedZombies(List<ZombieSpawner> zs)
     {
         int zombies = 0;
         foreach (ZombieSpawner spawner in zs)
         {
             zombies += spawner.ZombiesToSpawn;
+            spawner.ZombiesToSpawn = 0;
         }
         return zombies;
     }
