@@ -103,8 +103,8 @@ public class AmmoBox : MonoBehaviour {
 		isGivingGun = true;
 		// Only the gun rise has callClose, so the gun counts as shown once it has finished moving
 		// up (timeToGive seconds), not once the cap has opened.
-		Coroutine Opencap = StartCoroutine (MoveGO (boxCap.transform, openedPositions, openedRotations, 1f, false, false));
-		Coroutine GiveGun = StartCoroutine (MoveGO (gunsParent.transform, gunsUpPos, Vector3.zero, timeToGive, true, false));
+		StartCoroutine (MoveGO (boxCap.transform, openedPositions, openedRotations, 1f, false, false));
+		StartCoroutine (MoveGO (gunsParent.transform, gunsUpPos, Vector3.zero, timeToGive, true, false));
 		RandomWpn = StartCoroutine (RandomWeapon ());
 		pointLight.gameObject.SetActive (true);
 	}

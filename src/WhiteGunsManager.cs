@@ -48,7 +48,6 @@ public class WhiteGunsManager : MonoBehaviour
 
         for (int i = 0; i < RandomArray.Length; i++)
         {
-            RandomArray[i] = new WallGun();
             int x = Random.Range(0, possible.Count);
             RandomArray[i] = WhiteGunsArray[possible[x]];
             possible.RemoveAt(x);

@@ -140,8 +140,7 @@ public class ZombieAi : MonoBehaviour
                 case 0:
                     break;
                 case 1:
-                    int ch1 = Random.Range(0, 2);
-                    anim.SetInteger("WindowType", ch1);
+                    anim.SetInteger("WindowType", Random.Range(0, 2));
                     break;
                 case 2:
                     break;
@@ -149,8 +148,7 @@ public class ZombieAi : MonoBehaviour
                     anim.SetInteger("WindowType", 2);
                     break;
                 default:
-                    int ch4 = Random.Range(0, 2);
-                    anim.SetInteger("WindowType", ch4);
+                    anim.SetInteger("WindowType", Random.Range(0, 2));
                     break;
             }
 
@@ -606,13 +604,13 @@ public class ZombieAi : MonoBehaviour
         // curHealth is set to -1 on death, so -1 marks an enemy that already died and later hits
         // are ignored. A hit that takes health below 0 without killing cannot happen, because any
         // value of 0 or less is replaced by -1 at once.
-        if ((int)curHealth == -1)
+        if (curHealth == -1)
         {
             return;
         }
         curHealth -= damage;
         int rand = Random.Range(0, 2);
-        if ((int)curHealth <= 0)
+        if (curHealth <= 0)
         {
             curHealth = -1;
             // If the enemy dies mid-climb, the coroutine would otherwise teleport it and release

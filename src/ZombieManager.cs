@@ -427,25 +427,18 @@ public class ZombieManager : MonoBehaviour
         switch (clas)
         {
             case ZombieAi.ClassOfZombie.Normal:
-                // The new array is replaced on the next line, so objs always points at the pool
-                // array itself.
-                objs = new GameObject[ZArrays.NormalZombiesOut.Length];
                 objs = ZArrays.NormalZombiesOut;        
                 break;
             case ZombieAi.ClassOfZombie.Fast:
-                objs = new GameObject[ZArrays.FastZombiesOut.Length];
                 objs = ZArrays.FastZombiesOut;
                 break;
             case ZombieAi.ClassOfZombie.Tank:
-                objs = new GameObject[ZArrays.TankZombiesOut.Length];
                 objs = ZArrays.TankZombiesOut;
                 break;
             case ZombieAi.ClassOfZombie.Hulk:
-                objs = new GameObject[ZArrays.HulkZombiesOut.Length];
                 objs = ZArrays.HulkZombiesOut;
                 break;
             case ZombieAi.ClassOfZombie.Exploding:
-                objs = new GameObject[ZArrays.ExplodingZombiesOut.Length];
                 objs = ZArrays.ExplodingZombiesOut;
                 break;
             default:
@@ -456,7 +449,7 @@ public class ZombieManager : MonoBehaviour
             if (item == null)
                 continue;
             ZombieAi zai = item.GetComponent<ZombieAi>();
-            zai.maxHelath = (int)zai.maxHelath + hp ;
+            zai.maxHelath = zai.maxHelath + hp ;
         }
     }
 }

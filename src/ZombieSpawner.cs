@@ -63,9 +63,9 @@ public class ZombieSpawner : MonoBehaviour {
 		if (Time.time > timetemp + TimeSpawn && ZombiesToSpawn > 0) {
 			timetemp = Time.time;
 			// The offsets are cast to int, so a scale of 5 gives a range of -2 to 2. Both ranges
-			// use the int Random.Range overload, whose upper end is exclusive, hence the + 1; the z
-			// range is cast back to float. A scale under 2 always gives 0.
-			Vector3 spawnPos = DetectGround (transform.position + new Vector3 (Random.Range (-(int)(transform.localScale.x / 2), (int)(transform.localScale.x / 2) + 1), 0f, (float)Random.Range ((int)(-transform.localScale.z / 2), (int)(transform.localScale.z / 2) + 1)));
+			// use the int Random.Range overload, whose upper end is exclusive, hence the + 1. A
+			// scale under 2 always gives 0.
+			Vector3 spawnPos = DetectGround (transform.position + new Vector3 (Random.Range (-(int)(transform.localScale.x / 2), (int)(transform.localScale.x / 2) + 1), 0f, Random.Range ((int)(-transform.localScale.z / 2), (int)(transform.localScale.z / 2) + 1)));
 			ZombieAi tempZombiePref = ZombiePrefabs [indexSpawn].GetComponent<ZombieAi> ();
 
 			// The count drops only when the manager accepts the request, so a refused spawn is
