@@ -250,15 +250,14 @@ public class BreakableBaricade : MonoBehaviour {
 		}
 		isRepearing = true;
 		isLockedForAI = true;
-		GameObject a = PartsArray [currentPlanks];
-		Vector3 aa = a.transform.localPosition;
-		Vector3 bb = aa;
+		GameObject plank = PartsArray [currentPlanks];
+		Vector3 placedPos = plank.transform.localPosition;
 		// The plank starts offsetApear units back on local Z and slides to its place over
 		// timeToRepear seconds.
-		Vector3 dd = new Vector3 (aa.x, aa.y, aa.z - offsetApear); // минус, так как вперед вроде -Z, а оно не двигается и двигается только когда z -= offset
-		a.transform.localPosition = dd;
+		Vector3 hiddenPos = new Vector3 (placedPos.x, placedPos.y, placedPos.z - offsetApear); // минус, так как вперед вроде -Z, а оно не двигается и двигается только когда z -= offset
+		plank.transform.localPosition = hiddenPos;
 		PartsArray [currentPlanks].SetActive (true);
-		StartCoroutine (MoveGO (a.transform, bb, timeToRepear));
+		StartCoroutine (MoveGO (plank.transform, placedPos, timeToRepear));
 	}
 
 	IEnumerator MoveGO (Transform fromPosition, Vector3 toPosition, float duration) {
@@ -358,28 +357,28 @@ public class BreakableBaricade : MonoBehaviour {
 			return;
 		}
 
-		int i1 = -1;
-		int i2 = -1;
+		int attacker = -1;
+		int screamer = -1;
 
 		if (EnteredZombies.Count == 1) {
-			i1 = 0;
+			attacker = 0;
 		} else if (EnteredZombies.Count == 2) {
-			i1 = 0;
-			i2 = 1;
+			attacker = 0;
+			screamer = 1;
 		} else if (EnteredZombies.Count > 2) {
 			// With three or more zombies, one of the first two attacks and one of the rest
 			// screams; the upper bound of Random.Range is exclusive.
-			i1 = Random.Range (0, 2);
-			i2 = Random.Range (2, EnteredZombies.Count);
+			attacker = Random.Range (0, 2);
+			screamer = Random.Range (2, EnteredZombies.Count);
 		}
 
 		if (isRepearing == false) {
-			if (i1 != -1) {
-				EnteredZombies [i1].ZombieAttackBarricade ();
+			if (attacker != -1) {
+				EnteredZombies [attacker].ZombieAttackBarricade ();
 			}
 
-			if (i2 != -1) {
-				EnteredZombies [i2].ZombieScream (); 
+			if (screamer != -1) {
+				EnteredZombies [screamer].ZombieScream (); 
 			}
 		}
 	}

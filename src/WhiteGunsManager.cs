@@ -56,11 +56,11 @@ public class WhiteGunsManager : MonoBehaviour
 
         // Only the first gunsId.Length shuffled slots get a gun; the rest keep their own data.
         // Each id needs a sprite added through AddSprite first, or the lookup throws.
-        int gun = gunsId.Length;
+        int gunsCount = gunsId.Length;
         for (int i = 0; i < WhiteGunsArray.Length; i++)
         {
-            Debug.Log("стартовое кол-во " + gun);
-            if (i >= gun) { Debug.Log("do break " + i); break; }
+            Debug.Log("стартовое кол-во " + gunsCount);
+            if (i >= gunsCount) { Debug.Log("do break " + i); break; }
 
 
             RandomArray[i].gunId = gunsId[i];
