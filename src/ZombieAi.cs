@@ -84,7 +84,7 @@ public class ZombieAi : MonoBehaviour
     void Start()
     {
         paths = new NavMeshPath();
-        Player = GameObject.FindWithTag("Player");
+        Player = GameObject.FindWithTag(playerTag);
         agent = gameObject.GetComponent<NavMeshAgent>();
         agent.speed = maxSpeed;
         agent.radius = radiusAgent;
@@ -396,7 +396,7 @@ public class ZombieAi : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(gameObject.transform.position + new Vector3(0, 1, 0), gameObject.transform.forward, out hit, attackDistance))
         {
-            if (hit.transform.tag == "Player" && !hit.transform.gameObject.GetComponent<PlayerChars>().isDead)
+            if (hit.transform.tag == playerTag && !hit.transform.gameObject.GetComponent<PlayerChars>().isDead)
             {
                 ZombieAttackPlayer();
                 return;
@@ -712,13 +712,13 @@ public class ZombieAi : MonoBehaviour
         isPreCharging = false;
         isCharging = true;
         agent.speed = 5f;
-        // The radius shrinks while charging, presumably so the agent can pass close to obstacles.
+        // The radius shrinks while charging, so the agent can pass close to obstacles.
         // HulkDamage restores radiusAgent once the charge ends.
         agent.radius = 0.1f;
     }
 
     /// <summary>
-    /// This is called from outside the shown code, likely by an animation event. attackTarget 0
+    /// Called through AttackCheck at the strike of the attack animation. attackTarget 0
     /// breaks a plank and 1 hits the player. When it is -1 after a reset, nothing happens.
     /// </summary>
     public void Attack()
@@ -737,7 +737,7 @@ public class ZombieAi : MonoBehaviour
                 // time of the strike, no damage is dealt.
                 if (Physics.Raycast(gameObject.transform.position + new Vector3(0, attackHeight, 0), gameObject.transform.forward, out hit, attackDistance))
                 {
-                    if (hit.transform.tag == "Player")
+                    if (hit.transform.tag == playerTag)
                     {
                         hit.transform.gameObject.GetComponent<PlayerChars>().TakeDamage(Random.Range(minDamage, maxDamage));
                     }
